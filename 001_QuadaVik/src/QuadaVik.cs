@@ -129,6 +129,42 @@ namespace QuadaVik
     }
     
     /// <summary>
+    /// The flags of MCBarCodeType plus one for Telepen, which MCBarCodeType has no flag for.
+    /// </summary>
+    public struct MCBarCodeTypeEx
+    {
+        public bool bMC_UPCA;             // UPC-A
+        public bool bMC_UPCA_ADDON;       // UPC-A Add On
+        public bool bMC_UPCE;             // UPC-E
+        public bool bMC_EAN13;            // EAN13
+        public bool bMC_EAN13_ADDON;      // EAN13 Add On
+        public bool bMC_BOOKLAND;         // Bookland/ISBN
+        public bool bMC_EAN8;             // EAN8
+        public bool bMC_CODE39;           // Code39
+        public bool bMC_CODE32;           // Code32
+        public bool bMC_PZN;              // Pharmazentralnummer(PZN)
+        public bool bMC_CODE128;          // Code128
+        public bool bMC_UCCEAN128;        // UCC/EAN-128
+        public bool bMC_CODE93;           // Code93
+        public bool bMC_CODE35;           // Code35
+        public bool bMC_CODE11;           // Code11
+        public bool bMC_I2OF5;            // Interleaved 2 of 5
+        public bool bMC_CODE25_ITF14;     // ITF14
+        public bool bMC_CODE25_MATRIX;    // Matrix 2 of 5
+        public bool bMC_CODE25_DLOGIC;    // Datalogic 2 of 5
+        public bool bMC_CODE25_INDUSTRY;  // Industrial 2 of 5
+        public bool bMC_CODE25_IATA;      // IATA 2 of 5
+        public bool bMC_CODABAR;          // Codabar
+        public bool bMC_COUPON;           // GS1 Databar Coupon Code
+        public bool bMC_MSI;              // MSI
+        public bool bMC_PLESSEY;          // Plessey
+        public bool bMC_GS1;              // GS1 Databar  
+        public bool bMC_GS1_LIMITED;      // GS1 Databar Limited
+        public bool bMC_GS1_EXPANDED;     // GS1 Databar Expanded
+        public bool bMC_TELEPEN;          // Telepen
+    }
+
+    /// <summary>
     /// A default instance has all four options false: normal scan angle, no check digit returned,
     /// no error suppression and normal filtering.
     /// </summary>
@@ -480,8 +516,8 @@ namespace QuadaVik
     }
 
     /// <summary>
-    /// Telepen has no matching flag in MCBarCodeType, so this struct is its only enable switch
-    /// among these types.
+    /// Telepen has no matching flag in MCBarCodeType; its enable switches are this struct and the
+    /// bMC_TELEPEN flag of MCBarCodeTypeEx.
     /// </summary>
     public struct MCBarOption_TELEPEN
     {
