@@ -45,7 +45,7 @@ typedef struct {
 static Settings settings = DEFAULTS;
 
 static char port[64], *tags[MAX_TAGS], reply[REPLY_SIZE], debugOutput[DEBUG_SIZE];
-static int tagCount, nextTag, portOpen, readerOpen, asleep, resumed;
+static int tagCount, nextTag, portOpen, asleep, resumed;
 static unsigned char *firmware, binFlag, binProtocol;
 static struct timespec timerStart;
 
@@ -88,12 +88,12 @@ unsigned char RDR_OpenComm(const char *device, unsigned char autodetect, presetS
 
 unsigned char RDR_OpenSingle(const char *device, unsigned char autodetect, short knownReader, presetSettings *preset)
 {
-    return readerOpen = RDR_OpenComm(device, autodetect, preset);
+    return RDR_OpenComm(device, autodetect, preset);
 }
 
 void RDR_CloseComm(void)
 {
-    portOpen = readerOpen = 0;
+    portOpen = 0;
 }
 
 void RDR_CommExtFunction(int function)
@@ -166,12 +166,11 @@ unsigned char RDR_DetectReader(void)
 
 unsigned char RDR_OpenReader(unsigned char id, short knownReader)
 {
-    return readerOpen = portOpen;
+    return portOpen;
 }
 
 void RDR_CloseReader(void)
 {
-    readerOpen = 0;
 }
 
 void RDR_ResetReader(void)
