@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -104,9 +105,29 @@ public class ModemTests : IDisposable
         ((Button)form.Controls[button]).PerformClick();
     }
 
+    /// <summary>
+    /// Pumps the form's messages until the condition holds, for five seconds at most.
+    /// </summary>
+    private static void PumpUntil(Func<bool> condition)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition() && watch.ElapsedMilliseconds < 5000)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+    }
+
+    private static void AssertBecomes(string expected, Control status)
+    {
+        PumpUntil(() => status.Text == expected);
+        Assert.Equal(expected, status.Text);
+    }
+
     [Fact]
     public void DemoCallsSendsSmsDialsRasAndClosesWithoutASimNumber()
     {
+        SynchronizationContext.SetSynchronizationContext(null);
         List<Form> boxes = new List<Form>();
         using (Form form = new WWANLibNetDemo.Form1())
         {
@@ -122,16 +143,14 @@ public class ModemTests : IDisposable
             };
             closer.Start();
             form.Show();
-            Application.DoEvents();
-            Assert.Equal("Incomming Voice Call", status.Text);
+            AssertBecomes("Incomming Voice Call", status);
+            PumpUntil(() => boxes.Count == 1);
             Assert.Single(boxes);
             Click(form, "BTN_ANSWER");
             Assert.Equal("Success AnswerCall()", status.Text);
-            Application.DoEvents();
-            Assert.Equal("Connected Voice Call", status.Text);
+            AssertBecomes("Connected Voice Call", status);
             Click(form, "BTN_HANGUP");
-            Application.DoEvents();
-            Assert.Equal("Ended Voice Call", status.Text);
+            AssertBecomes("Ended Voice Call", status);
 
             Click(form, "BTN_MYNUM");
             Assert.Equal(Own, form.Controls["ST_MYNUM"].Text);
@@ -140,8 +159,7 @@ public class ModemTests : IDisposable
             destination.Text = "0105555";
             Click(form, "BTN_MAKEUP");
             Assert.Equal("Success MakeupCall()", status.Text);
-            Application.DoEvents();
-            Assert.Equal("Connected Voice Call", status.Text);
+            AssertBecomes("Connected Voice Call", status);
             Click(form, "BTN_HANGUP");
 
             form.Controls["TB_DATA"].Text = "to me";
@@ -149,13 +167,12 @@ public class ModemTests : IDisposable
             Assert.Equal("Success SendMessage()", status.Text);
             destination.Text = Own;
             Click(form, "BTN_SEND_SMS");
-            Application.DoEvents();
+            PumpUntil(() => boxes.Count == 2);
             Assert.Equal(2, boxes.Count);
 
             Click(form, "BTN_RAS_CONNECT");
             Assert.Equal("Ras Connecting", status.Text);
-            Application.DoEvents();
-            Assert.Equal("Connected", status.Text);
+            AssertBecomes("Connected", status);
             Click(form, "BTN_RAS_STATE");
             Assert.Equal("Ras Connected", status.Text);
             Click(form, "BTN_RAS_HANGUP");
