@@ -75,6 +75,7 @@ static int hasLast, lastEvent;
 static intptr_t scanWindow;
 static int connected, aimer, lights, lightsMode, vibrate, scanLed, multiDecode;
 static int centering, camInitialised, previewing;
+static const RECT noWindow;
 static RECT centeringWindow;
 static CAM_OPTION camOption;
 static int waiting, cancelled;
@@ -114,7 +115,7 @@ int Connect(int on)
     ocr = defaultOCR;
     aimer = lights = lightsMode = vibrate = scanLed = multiDecode = centering = 0;
     camInitialised = previewing = 0;
-    memset(&centeringWindow, 0, sizeof centeringWindow);
+    centeringWindow = noWindow;
     memset(&camOption, 0, sizeof camOption);
     connected = 1;
     return 1;
@@ -311,10 +312,7 @@ int GetDecodeCenteringWindow(int st, int *enable, RECT *window)
     if (!connected)
         return 0;
     *enable = st == SETUP_DEFAULT ? 0 : centering;
-    if (st == SETUP_DEFAULT)
-        memset(window, 0, sizeof *window);
-    else
-        *window = centeringWindow;
+    *window = st == SETUP_DEFAULT ? noWindow : centeringWindow;
     return 1;
 }
 
