@@ -1,8 +1,9 @@
 /* Stand-in for KScanbar.dll, the laser scanner's driver, built into libKScanbar.so. What the
  * scanner sees comes from the file named by KSCANBAR_INPUT, read at KScanOpen: one barcode a line,
  * "TYPE DATA" (TYPE one word such as EAN13, DATA the rest of the line), in the order they come
- * before the scanner. A read makes each barcode it takes the current scan data and, unless
- * SetReturn chose mode 0, posts WM_SCANDATA to every window through the coredll stand-in. The
+ * before the scanner. A read takes the next barcodes and, unless SetReturn chose mode 0, posts
+ * WM_SCANDATA for each to every window through the coredll stand-in. KScanGetScanData hands out
+ * each barcode read once, oldest first; when all are fetched, it gives the last one again. The
  * settings are stored and read back; all are zeros at first. */
 #include <limits.h>
 #include <stdint.h>
@@ -20,7 +21,7 @@
 int PostMessageW(intptr_t hWnd, unsigned msg, intptr_t wParam, intptr_t lParam);
 
 static char *barTypes[MAX_BARCODES], *barDatas[MAX_BARCODES];
-static int barCount, nextBar, current = -1;
+static int barCount, nextBar, fetched;
 static int isOpen, pending, returnMode = 2, continueCount, continueForever, vibrate, aimID;
 static char lastError[256];
 
@@ -67,8 +68,7 @@ int KScanOpen(int commNumber, int commDetect, int baudRate, int baudDetect, int 
         free(barTypes[i]);
         free(barDatas[i]);
     }
-    barCount = nextBar = pending = 0;
-    current = -1;
+    barCount = nextBar = fetched = pending = 0;
     while (barCount < MAX_BARCODES && fgets(line, sizeof line, input)) {
         char *type = strtok(line, " \r\n"), *data = strtok(NULL, "\r\n");
         if (!type)
@@ -116,7 +116,7 @@ int KScanRead(void)
     if (!isOpen)
         return fail("The scanner is not open");
     while (delivered < wanted && nextBar < barCount) {
-        current = nextBar++;
+        nextBar++;
         delivered++;
         if (returnMode != 0)
             PostMessageW(HWND_BROADCAST, WM_SCANDATA, 0, 0);
@@ -135,10 +135,11 @@ int KScanReadCancel(void)
 
 int KScanGetScanData(char *barData, char *barType)
 {
-    if (current < 0)
+    int bar = fetched < nextBar ? fetched++ : nextBar - 1;
+    if (bar < 0)
         return fail("No scan data");
-    strcpy(barData, barDatas[current]);
-    strcpy(barType, barTypes[current]);
+    strcpy(barData, barDatas[bar]);
+    strcpy(barType, barTypes[bar]);
     return 1;
 }
 

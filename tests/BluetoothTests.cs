@@ -98,16 +98,16 @@ public class BluetoothTests : IDisposable
         M3BTEDllNet._CONNECTINFO connection, listed;
         Assert.False(bt.M3BTPCreateConnection(out connection));
         M3BTEDllNet._LOCALINFO device;
-        bt.M3BTPGetFindDevice(1, out device, name);
-        Assert.Equal(1u, bt.M3BTPFindService(out device));
-        bt.M3BTPGetFindService(0, out connection, name);
+        bt.M3BTPGetFindDevice(0, out device, name);
+        Assert.Equal(2u, bt.M3BTPFindService(out device));
+        bt.M3BTPGetFindService(1, out connection, name);
         Assert.True(bt.M3BTPCreateConnection(out connection));
-        Assert.Equal(0x1101u, connection.ProfileType);
-        Assert.Equal(3u, connection.RFCOMMServerPort);
+        Assert.Equal(0x1108u, connection.ProfileType);
+        Assert.Equal(2u, connection.RFCOMMServerPort);
         Assert.Equal(1u, bt.M3BTPFindConnection());
         bt.M3BTPGetFindConnection(0, out listed);
         Assert.Equal(connection.ConnectionID, listed.ConnectionID);
-        Assert.Equal("00:1B:DC:0F:56:78", Address(listed.BD_ADDR));
+        Assert.Equal("00:1B:DC:0F:12:34", Address(listed.BD_ADDR));
 
         Assert.False(bt.M3BTPConnect(connection.ConnectionID + 1));
         Assert.True(bt.M3BTPConnect(connection.ConnectionID));
@@ -124,11 +124,11 @@ public class BluetoothTests : IDisposable
     public void PinsChangeOnlyWithTheirOldPin()
     {
         Assert.True(bt.M3BTPInit());
-        M3BTEDllNet._TAG_BTP_PIN none = new M3BTEDllNet._TAG_BTP_PIN(), pin = Pin("1234"), next = Pin("5678");
+        M3BTEDllNet._TAG_BTP_PIN none = new M3BTEDllNet._TAG_BTP_PIN(), pin = Pin("1234"), next = Pin("5678"), wrong = Pin("5679");
         Assert.True(bt.M3BTPSetOutgoingPIN(out pin, ref none));
         Assert.False(bt.M3BTPSetOutgoingPIN(out next, ref none));
         Assert.True(bt.M3BTPSetOutgoingPIN(out next, ref pin));
-        Assert.False(bt.M3BTPSetIncomingPIN(out pin, ref next));
+        Assert.False(bt.M3BTPSetOutgoingPIN(out pin, ref wrong));
         Assert.True(bt.M3BTPSetIncomingPIN(out pin, ref none));
         Assert.True(bt.M3BTPSetIncomingPIN(out next, ref pin));
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -69,7 +70,7 @@ public class ModemTests : IDisposable
         Assert.Equal(WWAN.RESULT_OK, radio.ReadMessage(0, ref sms));
         Assert.Equal("0107777", sms.szNumber);
         Assert.Equal("Hello there", sms.szMessage);
-        Assert.Equal(DateTime.Now.ToString("yyyy/MM/dd"), sms.szDateTime.Substring(0, 10));
+        Assert.Equal(DateTime.Now.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), sms.szDateTime.Substring(0, 10));
         Assert.Equal(WWAN.RESULT_OK, radio.SendMessage("0105555", Own, "elsewhere"));
         Assert.Equal(WWAN.RESULT_OK, radio.SendMessage(Own, Own, "to me"));
         Assert.Equal("sms 1", notices.Last());
@@ -127,63 +128,66 @@ public class ModemTests : IDisposable
     [Fact]
     public void DemoCallsSendsSmsDialsRasAndClosesWithoutASimNumber()
     {
-        SynchronizationContext.SetSynchronizationContext(null);
-        List<Form> boxes = new List<Form>();
-        using (Form form = new WWANLibNetDemo.Form1())
+        FormsThread.Run(() =>
         {
-            Control status = form.Controls["ST_STATUS"], destination = form.Controls["TB_DEST_NUM"];
-            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 };
-            closer.Tick += (sender, e) =>
+            SynchronizationContext.SetSynchronizationContext(null);
+            List<Form> boxes = new List<Form>();
+            using (Form form = new WWANLibNetDemo.Form1())
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                Control status = form.Controls["ST_STATUS"], destination = form.Controls["TB_DEST_NUM"];
+                System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 };
+                closer.Tick += (sender, e) =>
                 {
-                    boxes.Add(box);
-                    box.Close();
-                }
-            };
-            closer.Start();
-            form.Show();
-            AssertBecomes("Incomming Voice Call", status);
-            PumpUntil(() => boxes.Count == 1);
-            Assert.Single(boxes);
-            Click(form, "BTN_ANSWER");
-            Assert.Equal("Success AnswerCall()", status.Text);
-            AssertBecomes("Connected Voice Call", status);
-            Click(form, "BTN_HANGUP");
-            AssertBecomes("Ended Voice Call", status);
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                    {
+                        boxes.Add(box);
+                        box.Close();
+                    }
+                };
+                closer.Start();
+                form.Show();
+                AssertBecomes("Incomming Voice Call", status);
+                PumpUntil(() => boxes.Count == 1);
+                Assert.Single(boxes);
+                Click(form, "BTN_ANSWER");
+                Assert.Equal("Success AnswerCall()", status.Text);
+                AssertBecomes("Connected Voice Call", status);
+                Click(form, "BTN_HANGUP");
+                AssertBecomes("Ended Voice Call", status);
 
-            Click(form, "BTN_MYNUM");
-            Assert.Equal(Own, form.Controls["ST_MYNUM"].Text);
-            Click(form, "BTN_MAKEUP");
-            Assert.Equal("Error-3", status.Text);
-            destination.Text = "0105555";
-            Click(form, "BTN_MAKEUP");
-            Assert.Equal("Success MakeupCall()", status.Text);
-            AssertBecomes("Connected Voice Call", status);
-            Click(form, "BTN_HANGUP");
+                Click(form, "BTN_MYNUM");
+                Assert.Equal(Own, form.Controls["ST_MYNUM"].Text);
+                Click(form, "BTN_MAKEUP");
+                Assert.Equal("Error-3", status.Text);
+                destination.Text = "0105555";
+                Click(form, "BTN_MAKEUP");
+                Assert.Equal("Success MakeupCall()", status.Text);
+                AssertBecomes("Connected Voice Call", status);
+                Click(form, "BTN_HANGUP");
 
-            form.Controls["TB_DATA"].Text = "to me";
-            Click(form, "BTN_SEND_SMS");
-            Assert.Equal("Success SendMessage()", status.Text);
-            destination.Text = Own;
-            Click(form, "BTN_SEND_SMS");
-            PumpUntil(() => boxes.Count == 2);
-            Assert.Equal(2, boxes.Count);
+                form.Controls["TB_DATA"].Text = "to me";
+                Click(form, "BTN_SEND_SMS");
+                Assert.Equal("Success SendMessage()", status.Text);
+                destination.Text = Own;
+                Click(form, "BTN_SEND_SMS");
+                PumpUntil(() => boxes.Count == 2);
+                Assert.Equal(2, boxes.Count);
 
-            Click(form, "BTN_RAS_CONNECT");
-            Assert.Equal("Ras Connecting", status.Text);
-            AssertBecomes("Connected", status);
-            Click(form, "BTN_RAS_STATE");
-            Assert.Equal("Ras Connected", status.Text);
-            Click(form, "BTN_RAS_HANGUP");
-            Assert.Equal("Disconnected", status.Text);
-            Click(form, "BTN_RAS_STATE");
-            Assert.Equal("Ras Disconnected", status.Text);
-        }
+                Click(form, "BTN_RAS_CONNECT");
+                Assert.Equal("Ras Connecting", status.Text);
+                AssertBecomes("Connected", status);
+                Click(form, "BTN_RAS_STATE");
+                Assert.Equal("Ras Connected", status.Text);
+                Click(form, "BTN_RAS_HANGUP");
+                Assert.Equal("Disconnected", status.Text);
+                Click(form, "BTN_RAS_STATE");
+                Assert.Equal("Ras Disconnected", status.Text);
+            }
 
-        Input.Write("WWAN_INPUT", "call 0109999");
-        Form withoutSim = new WWANLibNetDemo.Form1();
-        withoutSim.Show();
-        Assert.True(withoutSim.IsDisposed);
+            Input.Write("WWAN_INPUT", "call 0109999");
+            Form withoutSim = new WWANLibNetDemo.Form1();
+            withoutSim.Show();
+            Assert.True(withoutSim.IsDisposed);
+        });
     }
 }

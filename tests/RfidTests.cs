@@ -35,32 +35,35 @@ public class RfidTests : IDisposable
     [Fact]
     public void DemoOpensTheDetectedPortReadsEachTagAndCloses()
     {
-        SynchronizationContext.SetSynchronizationContext(null);
-        using (Form form = new RF_ID_Demo_Net.Form1())
+        FormsThread.Run(() =>
         {
-            form.Show();
-            Control port = form.Controls["CB_PORT"], uid = form.Controls["ST_UID"], status = form.Controls["ST_STATUS"];
-            Assert.Equal("COM1:", port.Text);
-            Click(form, "BTN_OPEN");
-            Assert.Equal("Opened COM1:", status.Text);
-            Assert.Equal("CFReader stand-in", form.Controls["ST_TYPE"].Text);
-            Click(form, "BTN_READ");
-            Assert.Equal(Tag1, uid.Text);
-            Click(form, "BTN_READ");
-            Assert.Equal(Tag2, uid.Text);
-            Click(form, "BTN_READ");
-            Assert.Equal("none", uid.Text);
-            Click(form, "BTN_CLOSE");
-            Assert.Equal("Closed", status.Text);
-            Assert.Equal("", Command("VERSION"));
-            port.Text = "COM9:";
-            Click(form, "BTN_OPEN");
-            Assert.Equal("Error-Open COM9:", status.Text);
-            port.Text = "COM1:";
-            Click(form, "BTN_OPEN");
-            form.Close();
-            Assert.Equal("", Command("VERSION"));
-        }
+            SynchronizationContext.SetSynchronizationContext(null);
+            using (Form form = new RF_ID_Demo_Net.Form1())
+            {
+                form.Show();
+                Control port = form.Controls["CB_PORT"], uid = form.Controls["ST_UID"], status = form.Controls["ST_STATUS"];
+                Assert.Equal("COM1:", port.Text);
+                Click(form, "BTN_OPEN");
+                Assert.Equal("Opened COM1:", status.Text);
+                Assert.Equal("CFReader stand-in", form.Controls["ST_TYPE"].Text);
+                Click(form, "BTN_READ");
+                Assert.Equal(Tag1, uid.Text);
+                Click(form, "BTN_READ");
+                Assert.Equal(Tag2, uid.Text);
+                Click(form, "BTN_READ");
+                Assert.Equal("none", uid.Text);
+                Click(form, "BTN_CLOSE");
+                Assert.Equal("Closed", status.Text);
+                Assert.Equal("", Command("VERSION"));
+                port.Text = "COM9:";
+                Click(form, "BTN_OPEN");
+                Assert.Equal("Error-Open COM9:", status.Text);
+                port.Text = "COM1:";
+                Click(form, "BTN_OPEN");
+                form.Close();
+                Assert.Equal("", Command("VERSION"));
+            }
+        });
     }
 
     [Fact]
@@ -236,6 +239,12 @@ public class RfidTests : IDisposable
         Assert.NotEqual(cipher, text.Substring(0, 8));
         reader.RDR_DESDecrypt(1, key + "ABCDEFGH", text, 16, ref text);
         Assert.Equal("Now is the time!", text);
+        const string zeroKey = "\u003D\u007A\u0091\u00C4\u0058\u00E2\u000F\u00B6";
+        const string zeroCipher = "\u007C\u00B6\u00FB\u0035\u0000\u00B5\u009D\u0048";
+        reader.RDR_DESEncrypt(0, zeroKey, "TAG00011", 8, ref text);
+        Assert.Equal(zeroCipher, text);
+        reader.RDR_DESDecrypt(0, zeroKey, zeroCipher, 8, ref text);
+        Assert.Equal("TAG00011", text);
 
         reader.RDR_OpenComm("COM1:", 0, preset);
         reader.RDR_DESFire(0x60, "", ref text);

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using KScanbarNet;
 using QuadaVik;
 using Xunit;
@@ -36,6 +38,17 @@ public class ScannerTests : IDisposable
         scanner.SetScan_Continue(0, false);
         scanner.SetReturnMode(1);
         scanner.UnRegHotKey(HotKeyId);
+        DestroyWindow(scanner);
+    }
+
+    /// <summary>
+    /// Takes the control's message window out of the window table, so that it no longer fetches
+    /// the scan data of later reads.
+    /// </summary>
+    private static void DestroyWindow(ScannerControl control)
+    {
+        FieldInfo window = typeof(ScannerControl).GetField("msgWinCall", BindingFlags.NonPublic | BindingFlags.Instance);
+        ((IDisposable)window.GetValue(control)).Dispose();
     }
 
     private static void Press(uint flags)
@@ -116,6 +129,29 @@ public class ScannerTests : IDisposable
         Press(0);
         Press(KEYEVENTF_KEYUP);
         Assert.True(scanner.ScanReadCancel());
+    }
+
+    [Fact]
+    public void ContinuousReadUnderAFormsLoopRaisesEachBarcodeOnceInOrder()
+    {
+        FormsThread.Run(() =>
+        {
+            DestroyWindow(scanner);
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            ScannerControl control = new ScannerControl();
+            control.ScannerDataEvent += (sender, e) => scans.Add(e.BarType + " " + e.BarData);
+            Assert.True(control.ScanOpen());
+            control.SetScan_Continue(2, false);
+            Assert.True(control.ScanRead());
+            Assert.Empty(scans);
+            for (int i = 0; i < 100 && scans.Count < 2; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            DestroyWindow(control);
+            Assert.Equal(new[] { "EAN13 4006381333931", "CODE128 HELLO WORLD" }, scans);
+        });
     }
 
     private static void AssertStored<T>(Set<T> set, Get<T> get, T value)

@@ -482,9 +482,9 @@ namespace CFReaderDLLWrapper
             d = Interface.StringToByte(data);
 
             Interface.RDR_DESEncrypt(options, k, d, length, buf);
-            // Output text ends at the first zero byte. Any result byte equal to 0 ends the
-            // returned string there.
-            output = Interface.ByteToString(buf);
+            // The cryptogram is binary: output holds all length bytes, one char per byte, zero
+            // bytes included.
+            output = new string(Array.ConvertAll(buf, b => (char)b));
         }
 
         //CFID desdecrypt

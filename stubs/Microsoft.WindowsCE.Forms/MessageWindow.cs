@@ -2,7 +2,7 @@
 // registry serves: only the MessageWindow and Message members this project calls. Each window is
 // entered in the window table of the coredll stand-in (stubs/coredll.c); what is posted to its
 // handle there reaches WndProc through the SynchronizationContext the window was created under,
-// or at once when there was none.
+// or at once when there was none; after Dispose, it reaches nothing.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -17,7 +17,7 @@ namespace Microsoft.WindowsCE.Forms
         public IntPtr LParam;
     }
 
-    public class MessageWindow
+    public class MessageWindow : IDisposable
     {
         private delegate void WndProcCallback(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
@@ -50,13 +50,22 @@ namespace Microsoft.WindowsCE.Forms
             MessageWindow window;
             lock (windows)
             {
-                window = windows[hWnd];
+                if (!windows.TryGetValue(hWnd, out window))
+                    return;
             }
             Message m = new Message { Msg = msg, WParam = wParam, LParam = lParam };
             if (window.context == null)
                 window.WndProc(ref m);
             else
                 window.context.Post(state => window.WndProc(ref m), null);
+        }
+
+        public void Dispose()
+        {
+            lock (windows)
+            {
+                windows.Remove(hwnd);
+            }
         }
 
         protected virtual void WndProc(ref Message m)
