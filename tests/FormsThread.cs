@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Windows.Forms;
 
 /// <summary>
-/// Runs the tests that make forms on one thread of their own. Mono's Windows Forms contexts all post
-/// to the thread that made the first one, and xunit may run each test on another thread.
+/// Helpers of the tests that make forms. They run on one thread of their own: Mono's Windows Forms
+/// contexts all post to the thread that made the first one, and xunit may run each test on another
+/// thread.
 /// </summary>
 static class FormsThread
 {
@@ -41,5 +44,23 @@ static class FormsThread
         }
         if (failure != null)
             failure.Throw();
+    }
+
+    public static void Click(Form form, string button)
+    {
+        ((Button)form.Controls[button]).PerformClick();
+    }
+
+    /// <summary>
+    /// Pumps the thread's messages until the condition holds, for five seconds at most.
+    /// </summary>
+    public static void PumpUntil(Func<bool> condition)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition() && watch.ElapsedMilliseconds < 5000)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -101,27 +100,9 @@ public class ModemTests : IDisposable
         Assert.Equal("5", text.ToString());
     }
 
-    private static void Click(Form form, string button)
-    {
-        ((Button)form.Controls[button]).PerformClick();
-    }
-
-    /// <summary>
-    /// Pumps the form's messages until the condition holds, for five seconds at most.
-    /// </summary>
-    private static void PumpUntil(Func<bool> condition)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!condition() && watch.ElapsedMilliseconds < 5000)
-        {
-            Application.DoEvents();
-            Thread.Sleep(10);
-        }
-    }
-
     private static void AssertBecomes(string expected, Control status)
     {
-        PumpUntil(() => status.Text == expected);
+        FormsThread.PumpUntil(() => status.Text == expected);
         Assert.Equal(expected, status.Text);
     }
 
@@ -147,40 +128,40 @@ public class ModemTests : IDisposable
                 closer.Start();
                 form.Show();
                 AssertBecomes("Incomming Voice Call", status);
-                PumpUntil(() => boxes.Count == 1);
+                FormsThread.PumpUntil(() => boxes.Count == 1);
                 Assert.Single(boxes);
-                Click(form, "BTN_ANSWER");
+                FormsThread.Click(form, "BTN_ANSWER");
                 Assert.Equal("Success AnswerCall()", status.Text);
                 AssertBecomes("Connected Voice Call", status);
-                Click(form, "BTN_HANGUP");
+                FormsThread.Click(form, "BTN_HANGUP");
                 AssertBecomes("Ended Voice Call", status);
 
-                Click(form, "BTN_MYNUM");
+                FormsThread.Click(form, "BTN_MYNUM");
                 Assert.Equal(Own, form.Controls["ST_MYNUM"].Text);
-                Click(form, "BTN_MAKEUP");
+                FormsThread.Click(form, "BTN_MAKEUP");
                 Assert.Equal("Error-3", status.Text);
                 destination.Text = "0105555";
-                Click(form, "BTN_MAKEUP");
+                FormsThread.Click(form, "BTN_MAKEUP");
                 Assert.Equal("Success MakeupCall()", status.Text);
                 AssertBecomes("Connected Voice Call", status);
-                Click(form, "BTN_HANGUP");
+                FormsThread.Click(form, "BTN_HANGUP");
 
                 form.Controls["TB_DATA"].Text = "to me";
-                Click(form, "BTN_SEND_SMS");
+                FormsThread.Click(form, "BTN_SEND_SMS");
                 Assert.Equal("Success SendMessage()", status.Text);
                 destination.Text = Own;
-                Click(form, "BTN_SEND_SMS");
-                PumpUntil(() => boxes.Count == 2);
+                FormsThread.Click(form, "BTN_SEND_SMS");
+                FormsThread.PumpUntil(() => boxes.Count == 2);
                 Assert.Equal(2, boxes.Count);
 
-                Click(form, "BTN_RAS_CONNECT");
+                FormsThread.Click(form, "BTN_RAS_CONNECT");
                 Assert.Equal("Ras Connecting", status.Text);
                 AssertBecomes("Connected", status);
-                Click(form, "BTN_RAS_STATE");
+                FormsThread.Click(form, "BTN_RAS_STATE");
                 Assert.Equal("Ras Connected", status.Text);
-                Click(form, "BTN_RAS_HANGUP");
+                FormsThread.Click(form, "BTN_RAS_HANGUP");
                 Assert.Equal("Disconnected", status.Text);
-                Click(form, "BTN_RAS_STATE");
+                FormsThread.Click(form, "BTN_RAS_STATE");
                 Assert.Equal("Ras Disconnected", status.Text);
             }
 

@@ -27,11 +27,6 @@ public class RfidTests : IDisposable
         return text;
     }
 
-    private static void Click(Form form, string button)
-    {
-        ((Button)form.Controls[button]).PerformClick();
-    }
-
     [Fact]
     public void DemoOpensTheDetectedPortReadsEachTagAndCloses()
     {
@@ -43,23 +38,23 @@ public class RfidTests : IDisposable
                 form.Show();
                 Control port = form.Controls["CB_PORT"], uid = form.Controls["ST_UID"], status = form.Controls["ST_STATUS"];
                 Assert.Equal("COM1:", port.Text);
-                Click(form, "BTN_OPEN");
+                FormsThread.Click(form, "BTN_OPEN");
                 Assert.Equal("Opened COM1:", status.Text);
                 Assert.Equal("CFReader stand-in", form.Controls["ST_TYPE"].Text);
-                Click(form, "BTN_READ");
+                FormsThread.Click(form, "BTN_READ");
                 Assert.Equal(Tag1, uid.Text);
-                Click(form, "BTN_READ");
+                FormsThread.Click(form, "BTN_READ");
                 Assert.Equal(Tag2, uid.Text);
-                Click(form, "BTN_READ");
+                FormsThread.Click(form, "BTN_READ");
                 Assert.Equal("none", uid.Text);
-                Click(form, "BTN_CLOSE");
+                FormsThread.Click(form, "BTN_CLOSE");
                 Assert.Equal("Closed", status.Text);
                 Assert.Equal("", Command("VERSION"));
                 port.Text = "COM9:";
-                Click(form, "BTN_OPEN");
+                FormsThread.Click(form, "BTN_OPEN");
                 Assert.Equal("Error-Open COM9:", status.Text);
                 port.Text = "COM1:";
-                Click(form, "BTN_OPEN");
+                FormsThread.Click(form, "BTN_OPEN");
                 form.Close();
                 Assert.Equal("", Command("VERSION"));
             }

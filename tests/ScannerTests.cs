@@ -144,11 +144,7 @@ public class ScannerTests : IDisposable
             control.SetScan_Continue(2, false);
             Assert.True(control.ScanRead());
             Assert.Empty(scans);
-            for (int i = 0; i < 100 && scans.Count < 2; i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            FormsThread.PumpUntil(() => scans.Count == 2);
             DestroyWindow(control);
             Assert.Equal(new[] { "EAN13 4006381333931", "CODE128 HELLO WORLD" }, scans);
         });
