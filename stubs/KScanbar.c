@@ -4,7 +4,8 @@
  * before the scanner. A read takes the next barcodes and, unless SetReturn chose mode 0, posts
  * WM_SCANDATA for each to every window through the coredll stand-in. KScanGetScanData hands out
  * each barcode read once, oldest first; when all are fetched, it gives the last one again. The
- * settings are stored and read back; all are zeros at first. */
+ * settings are stored and read back; all are zeros at first. The version and the last error
+ * message are returned in the driver's own buffers, which the caller reads and does not free. */
 #include <limits.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -89,14 +90,14 @@ int KScanClose(void)
     return 1;
 }
 
-char *KScanGetVersionInfo(void)
+const char *KScanGetVersionInfo(void)
 {
-    return strdup(VERSION);
+    return VERSION;
 }
 
-char *KScanGetLastErrorMsg(void)
+const char *KScanGetLastErrorMsg(void)
 {
-    return strdup(lastError);
+    return lastError;
 }
 
 void SetScanContinue(int nContinue, int bForever)

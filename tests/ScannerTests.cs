@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -38,17 +37,7 @@ public class ScannerTests : IDisposable
         scanner.SetScan_Continue(0, false);
         scanner.SetReturnMode(1);
         scanner.UnRegHotKey(HotKeyId);
-        DestroyWindow(scanner);
-    }
-
-    /// <summary>
-    /// Takes the control's message window out of the window table, so that it no longer fetches
-    /// the scan data of later reads.
-    /// </summary>
-    private static void DestroyWindow(ScannerControl control)
-    {
-        FieldInfo window = typeof(ScannerControl).GetField("msgWinCall", BindingFlags.NonPublic | BindingFlags.Instance);
-        ((IDisposable)window.GetValue(control)).Dispose();
+        scanner.Dispose();
     }
 
     private static void Press(uint flags)
@@ -136,7 +125,7 @@ public class ScannerTests : IDisposable
     {
         FormsThread.Run(() =>
         {
-            DestroyWindow(scanner);
+            scanner.Dispose();
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             ScannerControl control = new ScannerControl();
             control.ScannerDataEvent += (sender, e) => scans.Add(e.BarType + " " + e.BarData);
@@ -145,7 +134,7 @@ public class ScannerTests : IDisposable
             Assert.True(control.ScanRead());
             Assert.Empty(scans);
             FormsThread.PumpUntil(() => scans.Count == 2);
-            DestroyWindow(control);
+            control.Dispose();
             Assert.Equal(new[] { "EAN13 4006381333931", "CODE128 HELLO WORLD" }, scans);
         });
     }

@@ -12,7 +12,7 @@ namespace KScanbarNet
     /// Wraps the native scanner library and owns a hidden message window, so scan results and
     /// hot-key presses arrive as window messages on the thread that created this object.
     /// </summary>
-    public class ScannerControl
+    public class ScannerControl : IDisposable
     {
         /// <summary>
         /// Backing field for the event; it stays null until a handler is added, and OnScanDataMsg
@@ -30,13 +30,13 @@ namespace KScanbarNet
         [DllImport("KScanbar.dll")]
         private static extern bool KScanClose();
         [DllImport("KScanbar.dll")]
-        private static extern string KScanGetVersionInfo();
+        private static extern IntPtr KScanGetVersionInfo();
         [DllImport("KScanbar.dll")]
         private static extern bool KScanRead();
         [DllImport("KScanbar.dll")]
         private static extern bool KScanReadCancel();
         [DllImport("KScanbar.dll")]
-        private static extern string KScanGetLastErrorMsg();
+        private static extern IntPtr KScanGetLastErrorMsg();
         [DllImport("KScanbar.dll")]
         private static extern void SetReturn(int Type, IntPtr fnCallBack);
         [DllImport("KScanbar.dll")]
@@ -142,6 +142,14 @@ namespace KScanbarNet
             msgWinCall = new ScanMessageWindow(this);
         }
 
+        /// <summary>
+        /// Destroys the message window; hot keys still registered on it are left to UnRegHotKey.
+        /// </summary>
+        public void Dispose()
+        {
+            msgWinCall.Dispose();
+        }
+
         public bool ScanOpen()
         {
             // Opens the scanner on port 6 at 230400 baud, with port and baud detection off and no
@@ -154,9 +162,11 @@ namespace KScanbarNet
             return KScanClose();
         }
 
+        // The driver returns its version and last error in buffers of its own: they are copied
+        // here, and not freed.
         public string GetVersion()
         {
-            return KScanGetVersionInfo();
+            return Marshal.PtrToStringAuto(KScanGetVersionInfo());
         }
 
         public bool ScanRead()
@@ -171,7 +181,7 @@ namespace KScanbarNet
 
         public string GetLastErrorMsg()
         {
-            return KScanGetLastErrorMsg();
+            return Marshal.PtrToStringAuto(KScanGetLastErrorMsg());
         }
         /// <summary>
         /// Zero selects native return mode 0; any other value, including 1, selects mode 2. No

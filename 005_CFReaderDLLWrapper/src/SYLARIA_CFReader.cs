@@ -442,9 +442,9 @@ namespace CFReaderDLLWrapper
             buf[0] = 0;
             pass[0] = 0;
 
-            // The array passed is the data bytes plus one terminator. For example, "abc" becomes 4
-            // bytes whatever length says, while the native call receives length unchanged.
-            buf = Interface.StringToByte(data);
+            // The array passed is the data bytes, padded with zero bytes to length when shorter,
+            // plus one terminator, so the native side can read all length bytes.
+            buf = Interface.StringToByte(data.PadRight(length, '\0'));
             // The password crosses as its NUL-terminated bytes, sized to the string rather than
             // 16.
             pass = Interface.StringToByte(password);
@@ -467,8 +467,8 @@ namespace CFReaderDLLWrapper
         //CFID desencrypt
         public void RDR_DESEncrypt(byte options, string key, string data, int length, ref string output)
         {
-            // The key and data cross as NUL-terminated arrays sized to their strings. length goes
-            // to the native call unchanged, and a length of zero throws at the d[0] assignment.
+            // The key crosses as a NUL-terminated array sized to its string, the data padded with
+            // zero bytes to length, and a length of zero throws at the d[0] assignment.
             byte[] k = new byte[16];
             byte[] d = new byte[length];
             // The output array is exactly length bytes, so the native side must write no more than
@@ -479,7 +479,7 @@ namespace CFReaderDLLWrapper
             buf[0] = 0;
 
             k = Interface.StringToByte(key);
-            d = Interface.StringToByte(data);
+            d = Interface.StringToByte(data.PadRight(length, '\0'));
 
             Interface.RDR_DESEncrypt(options, k, d, length, buf);
             // The cryptogram is binary: output holds all length bytes, one char per byte, zero
@@ -490,8 +490,8 @@ namespace CFReaderDLLWrapper
         //CFID desdecrypt
         public void RDR_DESDecrypt(byte options, string key, string data, int length, ref string output)
         {
-            // Mirrors RDR_DESEncrypt. The key and data are sized to their strings, and a length of
-            // zero throws at the d[0] assignment.
+            // Mirrors RDR_DESEncrypt. The key is sized to its string, the data padded to length, and
+            // a length of zero throws at the d[0] assignment.
             byte[] k = new byte[16];
             byte[] d = new byte[length];
             byte[] buf = new byte[length];
@@ -500,7 +500,7 @@ namespace CFReaderDLLWrapper
             buf[0] = 0;
 
             k = Interface.StringToByte(key);
-            d = Interface.StringToByte(data);
+            d = Interface.StringToByte(data.PadRight(length, '\0'));
 
             Interface.RDR_DESDecrypt(options, k, d, length, buf);
             // Decrypted text ends at the first zero byte, and an output buffer without a zero byte

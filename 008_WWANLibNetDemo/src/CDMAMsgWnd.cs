@@ -19,7 +19,7 @@ namespace WWANLibNetDemo
             switch(m.Msg)
             {
                 // RAS로 전화걸기
-                case 0x1F:
+                case 0xCCCD: // WM_RASDIALEVENT
                     m_pForm1.OnRasEvent( m.WParam.ToInt32(),  m.LParam.ToInt32() );
                     break;
 
