@@ -15,7 +15,7 @@ namespace CFReaderDLLWrapper
 	{
 	    //CFID opendev
 	    //CFIDopenautodetect
-        [DllImport("CFReader.Dll", EntryPoint = "RDR_OpenSingle")]
+        [DllImport("CFReader.dll", EntryPoint = "RDR_OpenSingle")]
         public static extern byte RDR_OpenSingle(byte[] commDevice, byte autodetect, short knownReader, ref SYLARIA_CFReader.presetSettings settings);
 
 		//CFID dtctcom
@@ -23,7 +23,7 @@ namespace CFReaderDLLWrapper
         public static extern IntPtr RDR_DetectSerialPort(byte[] buffer);
 
 		//CFID getresumestate
-        [DllImport("CFReader.Dll", EntryPoint = "RDR_GetResumeState")]
+        [DllImport("CFReader.dll", EntryPoint = "RDR_GetResumeState")]
         public static extern byte RDR_GetResumeState();
 
 		//CFID opencomm
@@ -161,7 +161,7 @@ namespace CFReaderDLLWrapper
         public static extern byte RDR_GetBroadcast();
 
 		//CFID getverstr
-        [DllImport("CFReader.Dll", EntryPoint = "RDR_GetDLLVersionStr")]
+        [DllImport("CFReader.dll", EntryPoint = "RDR_GetDLLVersionStr")]
         public static extern IntPtr RDR_GetDLLVersionStr(byte[] buffer);
 
 		//CFID dbgsetstate
