@@ -40,7 +40,7 @@ namespace KScanbarNet
         [DllImport("KScanbar.dll")]
         private static extern void SetReturn(int Type, IntPtr fnCallBack);
         [DllImport("KScanbar.dll")]
-        private static extern bool KScanGetScanData(StringBuilder szBarDate, StringBuilder szBarType);
+        private static extern bool KScanGetScanData(StringBuilder szBarData, StringBuilder szBarType);
         [DllImport("KScanbar.dll")]
         private static extern void SetBarCodeType(ref MCBarCodeType pBCT);
         [DllImport("KScanbar.dll")]
@@ -253,12 +253,12 @@ namespace KScanbarNet
             // The native call writes into these buffers, so their capacities (2711 characters for
             // data, 32 for type) are the limits it gets. Longer codes depend on the native side
             // respecting them.
-            StringBuilder td = new StringBuilder(2711);
-            StringBuilder tt = new StringBuilder(32);
+            StringBuilder szBarData = new StringBuilder(2711);
+            StringBuilder szBarType = new StringBuilder(32);
             // The result of the fetch is ignored, so if it fails the event still fires, carrying
             // whatever the buffers hold, which may be empty strings.
-            KScanGetScanData(td, tt);
-            ScannerDataArgs e = new ScannerDataArgs(td.ToString(), tt.ToString());
+            KScanGetScanData(szBarData, szBarType);
+            ScannerDataArgs e = new ScannerDataArgs(szBarData.ToString(), szBarType.ToString());
             // The event is raised synchronously on the message-window thread; handlers that block
             // delay all later scanner messages.
             if (msgDelegate != null)
@@ -498,28 +498,27 @@ namespace KScanbarNet
         /// </summary>
         private bool bKeyFlag=true;
         private ScannerControl container;
-        private int n;
+        private int nModifiers;
         public ScanMessageWindow(ScannerControl container)
         {
             this.container = container;
         }
         protected override void WndProc(ref Microsoft.WindowsCE.Forms.Message msg)
         {
-            int line = msg.Msg;
-            switch(line)
+            switch(msg.Msg)
             {
-                case ScanMessageWindow.WM_HOTKEY:
+                case WM_HOTKEY:
                     // The low word of lParam holds the modifier flags: 0 on key press, and 0x1000
                     // (4096) on key release, because of the flag given at registration.
-                    n=LoWord((int)msg.LParam);
-                    if ((n==0)&&bKeyFlag==true)
+                    nModifiers=LoWord((int)msg.LParam);
+                    if ((nModifiers==0)&&bKeyFlag==true)
                     {
                         // The result of ScanRead is ignored. The flag flips even if the read
                         // failed to start, so the next release is still handled.
                         container.ScanRead();
                         bKeyFlag=false;
                     }
-                    if ((n==4096)&&bKeyFlag==false)
+                    if ((nModifiers==4096)&&bKeyFlag==false)
                     {
                         // In sync mode the read is left to finish by itself after the key is
                         // released.
@@ -528,7 +527,7 @@ namespace KScanbarNet
                         bKeyFlag=true;
                     }
                     break;
-                case ScanMessageWindow.WM_SCANDATA:
+                case WM_SCANDATA:
                     container.OnScanDataMsg((int)msg.WParam, (int)msg.LParam);
                     break;
 
