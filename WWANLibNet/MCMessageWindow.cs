@@ -27,9 +27,8 @@ namespace WWANLibNet
                     parent.nNewSMSIndex = (int)msg.WParam & 0xff;
                     break;
                 case WM_EXT_CALL_RECV:
-                    int temp = (int)msg.WParam & 0xff;
                     // Codes other than 0, 1 and 2 are ignored and raise no event.
-                    switch (temp)
+                    switch ((int)msg.WParam & 0xff)
                     {
                         case 0x00:
                             parent.OnEndCall();

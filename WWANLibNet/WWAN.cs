@@ -148,7 +148,7 @@ namespace WWANLibNet
                 nSMSIndex = value;
                 // The field is stored first, so a handler that reads nNewSMSIndex sees the new
                 // value.
-                OnNewSMS((int) value);
+                OnNewSMS(value);
             }
             get
             {

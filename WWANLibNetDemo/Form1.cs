@@ -238,8 +238,8 @@ namespace WWANLibNetDemo
 			int nRetVal;
 
 			nRetVal = Radio.Initialize();
-			// Any result other than 1 disposes the form before it is shown.
-			if(nRetVal != 1)
+			// Any result other than RESULT_OK disposes the form before it is shown.
+			if(nRetVal != WWANLibNet.WWAN.RESULT_OK)
 			{
 				Dispose(true);
 			}
@@ -298,7 +298,7 @@ namespace WWANLibNetDemo
 			int nRetVal;
 
 			nRetVal = Radio.MakeupCall( TB_DEST_NUM.Text );
-			if(nRetVal == 1) 
+			if(nRetVal == WWANLibNet.WWAN.RESULT_OK) 
 			{
 				ST_STATUS.Text = "Success MakeupCall()";
 			}
@@ -315,7 +315,7 @@ namespace WWANLibNetDemo
 			
 			nRetVal = Radio.HangupCall();
 			// On failure the status keeps its previous text.
-			if(nRetVal == 1)
+			if(nRetVal == WWANLibNet.WWAN.RESULT_OK)
 			{
 				ST_STATUS.Text = "Success HangupCall()";
 			}
@@ -326,7 +326,7 @@ namespace WWANLibNetDemo
 			int nRetVal;
 
 			nRetVal = Radio.AnswerCall();
-			if(nRetVal == 1)
+			if(nRetVal == WWANLibNet.WWAN.RESULT_OK)
 			{
 				ST_STATUS.Text = "Success AnswerCall()";
 			}
@@ -339,7 +339,7 @@ namespace WWANLibNetDemo
 			// ST_MYNUM is empty until My Num has been pressed, so an empty sender number is sent
 			// before that.
 			nRetVal = Radio.SendMessage( TB_DEST_NUM.Text, ST_MYNUM.Text, TB_DATA.Text);
-			if(nRetVal == 1)
+			if(nRetVal == WWANLibNet.WWAN.RESULT_OK)
 			{
 				ST_STATUS.Text = "Success SendMessage()";
 			}
